@@ -78,10 +78,10 @@ public class MoveGolfBall : MonoBehaviour
             epos.z = 0;
             line.SetPosition(1, epos);
         }
-        // Releasing before any drag frame leaves epos from the previous shot.
         if (startset && !moving && Input.GetMouseButtonUp(0))
         {
             // Make force vector: 
+            epos = cam.ScreenToWorldPoint(Input.mousePosition);
             forceepos = epos;
             line.enabled = false;
             startset = false;
