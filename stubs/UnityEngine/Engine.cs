@@ -33,11 +33,14 @@ public static class Engine
         Physics();
         Each(null, "Update");
         foreach (var r in routines.ToList())
-            if (!all.Contains(r.owner.gameObject) || frame > r.frame && Time.time >= r.at)
+        {
+            bool alive = all.Contains(r.owner.gameObject);
+            if (!alive || frame > r.frame && Time.time >= r.at)
             {
                 routines.Remove(r);
-                if (all.Contains(r.owner.gameObject)) Step(r.owner, r.routine);
+                if (alive) Step(r.owner, r.routine);
             }
+        }
         doomed.ForEach(Remove);
         doomed.Clear();
         Input.down = Input.up = false;
