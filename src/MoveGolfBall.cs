@@ -20,6 +20,7 @@ public class MoveGolfBall : MonoBehaviour
     bool moving = false;
     bool startset = false;
     bool bounceAud = false;
+    bool swinging = false;
     GameManager gm;
 
     [SerializeField]
@@ -56,7 +57,7 @@ public class MoveGolfBall : MonoBehaviour
             moving = true;
         }
         RaycastHit2D hit = Physics2D.Raycast(cam.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
-        if (hit.collider != null && hit.collider.CompareTag("GolfBall") && !moving && Input.GetMouseButtonDown(0))
+        if (hit.collider != null && hit.collider.CompareTag("GolfBall") && !moving && !swinging && Input.GetMouseButtonDown(0))
         {
             // Start of the mouse: 
             line.enabled = true;
@@ -140,6 +141,7 @@ public class MoveGolfBall : MonoBehaviour
     }
     IEnumerator Waiting()
     {
+        swinging = true;
         // Delay lets the strike animation reach the ball before the force is applied.
         yield return new WaitForSeconds(0.5f);
         // Detached so the club stays put rather than following the ball after the hit.
@@ -147,5 +149,6 @@ public class MoveGolfBall : MonoBehaviour
         addForce();
         yield return new WaitForSeconds(1f);
         golf_club.SetActive(false);
+        swinging = false;
     }
 }

@@ -31,7 +31,8 @@ public class GameTests
         Shoot(0.5f, 0);
         Assert.Equal(0.5f, line.positions[1].x - line.positions[0].x, 3);
         Assert.Equal("club_strike", club.GetComponent<Animator>().state);
-        Play(0.44f);
+        Shoot(2, 0);
+        Play(0.38f);
         Assert.Equal(Vector2.zero, rb.velocity);
         Play(0.1f);
         Assert.InRange(rb.velocity.x, 0.9f, 1.01f);
