@@ -118,7 +118,7 @@ public class MoveGolfBall : MonoBehaviour
                 // Below 0.1 the ball is snapped to a stop so the next shot can be aimed.
                 if (rg.velocity.magnitude < 0.1f)
                 {
-                    rg.velocity = new Vector2(0, 0);
+                    rg.velocity = Vector2.zero;
                     moving = false;
                     return;
                 }
